@@ -11,6 +11,7 @@ namespace DocumentsTagger.BL
     {
         private readonly ITaggerDal r_DAL;
         private readonly DirectoriesScanner r_Scanner = new DirectoriesScanner();
+        private readonly Object r_FoundFileLocker = new Object();
 
         public TaggerBL(ITaggerDal DAL)
         {
@@ -19,14 +20,17 @@ namespace DocumentsTagger.BL
         }
 
         /// <summary>
-        /// Runs on scanner threads; the existence check and the add are separate calls, so two
-        /// passes seeing the same file may both try to add it.
+        /// Runs on scanner threads; the existence check and the add are one step under a lock, so
+        /// each file is stored once and no thread's save overwrites another's.
         /// </summary>
         void Scanner_FoundFile(string PathToFile)
         {
-            if (r_DAL.DocumentExists(PathToFile) == false)
+            lock (r_FoundFileLocker)
             {
-                r_DAL.AddDocument(DocumentsFactory.GetDocument(Path.GetDirectoryName(PathToFile), Path.GetFileName(PathToFile)));
+                if (r_DAL.DocumentExists(PathToFile) == false)
+                {
+                    r_DAL.AddDocument(DocumentsFactory.GetDocument(Path.GetDirectoryName(PathToFile), Path.GetFileName(PathToFile)));
+                }
             }
         }
 
@@ -151,7 +155,7 @@ namespace DocumentsTagger.BL
                     currentTags += "; ";
                 }
                 currentTags += tagValue;
-                wordBasicType.InvokeMember(
+                docPropertiesType.InvokeMember(
                             "Item",
                             System.Reflection.BindingFlags.SetProperty,
                             null,
