@@ -75,6 +75,30 @@ namespace DocumentsTagger.Tests
         }
 
         [Fact]
+        public void TagsWindowListsTheTagsAndTheSelectedTagsDocuments()
+        {
+            TaggerBL taggerBL = TestStore.NewTaggerBL();
+            string folder = TestStore.NewFolder();
+            Document accepting = TestStore.StoreDocument(Path.Combine(folder, "a.pdf"));
+            Document declining = TestStore.StoreDocument(Path.Combine(folder, "b.pdf"));
+            taggerBL.AddTag(accepting, "contract");
+            taggerBL.AddTag(declining, "draft");
+            taggerBL.AddDeclinedTagToDocument(declining, TagsFactory.GetTag("contract"));
+            TagsViewModel viewModel = new TagsViewModel(taggerBL);
+            string changed = null;
+            viewModel.PropertyChanged += (sender, e) => changed = e.PropertyName;
+
+            Assert.Equal(new[] { "contract", "draft" }, viewModel.Tags.Select(tag => tag.Name));
+            viewModel.SelectedTag = viewModel.Tags[0];
+            Assert.Equal(string.Empty, changed);
+            Assert.Equal(new[] { accepting }, viewModel.AcceptedDocuments);
+            Assert.Equal(new[] { declining }, viewModel.DeclinedDocuments);
+            viewModel.SelectedTag = viewModel.Tags[1];
+            Assert.Equal(new[] { declining }, viewModel.AcceptedDocuments);
+            Assert.Empty(viewModel.DeclinedDocuments);
+        }
+
+        [Fact]
         public void MainWindowLoadsEachFolderOnceAndRemovesDocuments()
         {
             TaggerBL taggerBL = TestStore.NewTaggerBL();

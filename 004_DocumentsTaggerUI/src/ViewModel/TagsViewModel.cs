@@ -10,7 +10,7 @@ namespace DocumentsTagger.UI.ViewModel
     /// </summary>
     public class TagsViewModel : INotifyPropertyChanged
     {
-        private readonly TaggerBL r_TaggerBL = App.TaggerBL;
+        private readonly TaggerBL r_TaggerBL;
         private Tag m_SelectedTag;
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -20,7 +20,13 @@ namespace DocumentsTagger.UI.ViewModel
         public List<Document> DeclinedDocuments { get; private set; }
 
         public TagsViewModel()
+            : this(App.TaggerBL)
         {
+        }
+
+        public TagsViewModel(TaggerBL taggerBL)
+        {
+            r_TaggerBL = taggerBL;
             this.Tags = r_TaggerBL.GetTags();
         }
 
