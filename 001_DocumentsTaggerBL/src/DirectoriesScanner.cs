@@ -79,7 +79,13 @@ namespace DocumentsTagger.BL
                         file = files[i];
                         if (s_AllowedExtensions.Contains(Path.GetExtension(file.ToLower())))
                         {
-                            OnFoundFile(file);
+                            // A file that a handler fails on does not stop the rest of the folder.
+                            try
+                            {
+                                OnFoundFile(file);
+                            }
+                            catch (Exception)
+                            { }
                         }
                     }
                 }
@@ -136,9 +142,13 @@ namespace DocumentsTagger.BL
                 return;
             }
 
+            // A folder already in the list is not added again, so it is scanned once a pass.
             lock (this)
             {
-                r_FoldersToScan.Add(Folder);
+                if (r_FoldersToScan.Contains(Folder) == false)
+                {
+                    r_FoldersToScan.Add(Folder);
+                }
             }
         }
 

@@ -72,8 +72,8 @@ namespace DocumentsTagger.BL
         }
         public void StartScanning()
         {
-            // Re-adds every stored folder; calling this twice without StopScanning leaves
-            // duplicates in the scan list, so folders are scanned twice per pass.
+            // Adds every stored folder; the scanner skips those already in its list, such as one
+            // added before the start, so no folder is scanned twice per pass.
             foreach (var directory in GetScannedDirectories())
             {
                 r_Scanner.AddFolderToScan(directory);
@@ -110,70 +110,78 @@ namespace DocumentsTagger.BL
             Microsoft.Office.Interop.Word._Application wordApplication =
                     new Microsoft.Office.Interop.Word.Application
                     ();
-            wordApplication.Visible = false;
-            object file = fullPath;
+            // Word is quit even when opening or reading the file throws, so no hidden Word stays
+            // running.
+            try
+            {
+                wordApplication.Visible = false;
+                object file = fullPath;
             
-            Microsoft.Office.Interop.Word._Document doc =
-                                wordApplication.Documents.Open(ref file, ref objMissing, ref objMissing, ref objMissing,
-                                    ref objMissing, ref objMissing, ref objMissing, ref objMissing,
-                                    ref objMissing, ref objMissing, ref objMissing, ref objMissing,
-                                    ref objMissing, ref objMissing, ref objMissing, ref objMissing);
-            // Built-in properties are reached through late-bound reflection calls on the COM
-            // object.
-            object documentPropertiesObj = doc.BuiltInDocumentProperties;
-            Type docPropertiesType = documentPropertiesObj.GetType();
-            string propertyName = "Keywords";
-            string currentTags = string.Empty;
+                Microsoft.Office.Interop.Word._Document doc =
+                                    wordApplication.Documents.Open(ref file, ref objMissing, ref objMissing, ref objMissing,
+                                        ref objMissing, ref objMissing, ref objMissing, ref objMissing,
+                                        ref objMissing, ref objMissing, ref objMissing, ref objMissing,
+                                        ref objMissing, ref objMissing, ref objMissing, ref objMissing);
+                // Built-in properties are reached through late-bound reflection calls on the COM
+                // object.
+                object documentPropertiesObj = doc.BuiltInDocumentProperties;
+                Type docPropertiesType = documentPropertiesObj.GetType();
+                string propertyName = "Keywords";
+                string currentTags = string.Empty;
             
-            object prop = docPropertiesType.InvokeMember(
-                            "Item",
-                            System.Reflection.BindingFlags.GetProperty,
-                            null,
-                            documentPropertiesObj,
-                            new object[] { propertyName });
+                object prop = docPropertiesType.InvokeMember(
+                                "Item",
+                                System.Reflection.BindingFlags.GetProperty,
+                                null,
+                                documentPropertiesObj,
+                                new object[] { propertyName });
 
-            Type wordBasicType = prop.GetType();
-            object propertyValue = wordBasicType.InvokeMember(
-                            "Value",
-                            System.Reflection.BindingFlags.GetProperty,
-                            null,
-                            prop,
-                            new object[] { });
-            if (propertyValue != null)
-            {
-                currentTags = propertyValue.ToString();
-            }
-             
-            // Splits on "; " exactly, so "a;b" counts as one entry. Example: "red; blue" plus
-            // "green" becomes "red; blue; green".
-            string[] tags = currentTags.Split(new string[] { "; " }, StringSplitOptions.None);
-            if (tags.Contains(tagValue) == false)
-            {
-                // No separator before the first tag, so an empty property becomes just the tag.
-                if (currentTags.Length != 0)
+                Type wordBasicType = prop.GetType();
+                object propertyValue = wordBasicType.InvokeMember(
+                                "Value",
+                                System.Reflection.BindingFlags.GetProperty,
+                                null,
+                                prop,
+                                new object[] { });
+                if (propertyValue != null)
                 {
-                    currentTags += "; ";
+                    currentTags = propertyValue.ToString();
                 }
-                currentTags += tagValue;
-                docPropertiesType.InvokeMember(
-                            "Item",
-                            System.Reflection.BindingFlags.SetProperty,
-                            null,
-                            documentPropertiesObj,
-                            new object[] { propertyName, currentTags });
+             
+                // Splits on "; " exactly, so "a;b" counts as one entry. Example: "red; blue" plus
+                // "green" becomes "red; blue; green".
+                string[] tags = currentTags.Split(new string[] { "; " }, StringSplitOptions.None);
+                if (tags.Contains(tagValue) == false)
+                {
+                    // No separator before the first tag, so an empty property becomes just the tag.
+                    if (currentTags.Length != 0)
+                    {
+                        currentTags += "; ";
+                    }
+                    currentTags += tagValue;
+                    docPropertiesType.InvokeMember(
+                                "Item",
+                                System.Reflection.BindingFlags.SetProperty,
+                                null,
+                                documentPropertiesObj,
+                                new object[] { propertyName, currentTags });
                 
-            }
+                }
 
-            object saveChanges = System.Reflection.Missing.Value;
-            object originalFormat = System.Reflection.Missing.Value;
-            object routeDocument = System.Reflection.Missing.Value;
+                object saveChanges = true;
+                object originalFormat = System.Reflection.Missing.Value;
+                object routeDocument = System.Reflection.Missing.Value;
             
-            doc.Close(ref saveChanges, ref originalFormat, ref routeDocument);
-            object saveChanges1 = true;
-            object objMissing1 = System.Reflection.Missing.Value;
-            object objMissing2 = System.Reflection.Missing.Value;
-            wordApplication.Quit(ref saveChanges1, ref objMissing1, ref objMissing2);
-            wordApplication = null;
+                doc.Close(ref saveChanges, ref originalFormat, ref routeDocument);
+            }
+            finally
+            {
+                object saveChanges1 = true;
+                object objMissing1 = System.Reflection.Missing.Value;
+                object objMissing2 = System.Reflection.Missing.Value;
+                wordApplication.Quit(ref saveChanges1, ref objMissing1, ref objMissing2);
+                wordApplication = null;
+            }
         }
 
         public void AddTag(Document document, string tagValue)

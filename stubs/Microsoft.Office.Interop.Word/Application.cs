@@ -24,7 +24,7 @@ namespace Microsoft.Office.Interop.Word
         }
 
         /// <summary>
-        /// Closes every document still open, saving it unless SaveChanges is false.
+        /// Closes every document still open, saving it only when SaveChanges is true.
         /// </summary>
         public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument)
         {

@@ -70,12 +70,13 @@ namespace Microsoft.Office.Interop.Word
         }
 
         /// <summary>
-        /// Saves the changes unless SaveChanges is false or the file was opened read-only.
+        /// Saves the changes only when SaveChanges is true and the file was not opened read-only.
+        /// Left out, SaveChanges means Word asks the user, and a hidden Word has no one to answer.
         /// </summary>
         public void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument)
         {
             r_Package.Dispose();
-            if (!false.Equals(SaveChanges) && !r_ReadOnly)
+            if (true.Equals(SaveChanges) && !r_ReadOnly)
             {
                 File.WriteAllBytes(r_FileName, r_Content.ToArray());
             }
