@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Security.AccessControl;
 using DocumentsTagger.DM;
 
@@ -11,7 +12,9 @@ namespace DocumentsTagger.DAL
     /// <summary>
     /// This class keeps the scanned folders, the documents with their accepted, suggested and
     /// declined tags, and the global tag list in three XML files. Each call loads the file it
-    /// needs, works on that copy, and writes the copy back when it changes something.
+    /// needs, works on that copy, and writes the copy back when it changes something. A call that
+    /// changes a file runs whole under the instance's lock, so no other change comes between its
+    /// load and its save.
     /// </summary>
     public class TaggerXMLDal : ITaggerDal
     {
@@ -45,10 +48,11 @@ namespace DocumentsTagger.DAL
         }
 
         /// <returns>An unique instance of this class</returns>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static TaggerXMLDal GetInstance()
         {
-            // The instance is created on first use. The check and the assignment are not done
-            // under a lock.
+            // The instance is created on first use. The check and the assignment are done under
+            // the class's lock, so every caller gets the same instance.
             if (null == s_SingletonItem)
             {
                 s_SingletonItem = new TaggerXMLDal();
@@ -85,6 +89,7 @@ namespace DocumentsTagger.DAL
         /// Adds a scanned directory to the database
         /// </summary>
         /// <param name="path">The path of the scanned directory to add</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AddScannedDirectory(String path)
         {
             XElement configurationXML;
@@ -115,6 +120,7 @@ namespace DocumentsTagger.DAL
         /// Remove a scanned directory from the database
         /// </summary>
         /// <param name="path">The path of the scanned directory to remove</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RemoveScannedDirectory(String path)
         {
             XElement configurationXML;
@@ -157,6 +163,7 @@ namespace DocumentsTagger.DAL
         /// <param name="acceptedTagsList">The accepted tags of the document</param>
         /// <param name="suggestedTagsList">The suggested tags of the document</param>
         /// <param name="declinedTagsList">The declined tags of the document</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AddDocument(Document doc, List<Tag> acceptedTagsList, List<Tag> suggestedTagsList, List<Tag> declinedTagsList)
         {
             XElement docsXml;
@@ -305,11 +312,11 @@ namespace DocumentsTagger.DAL
                 docsXml = XElement.Load(this.r_DocumentsXMLPath);
             }
 
-            // Only documents whose AcceptedTags holds exactly one Tag element with this name are
-            // matched. A document that lists the same name twice is left out. A document without
-            // an AcceptedTags element throws NullReferenceException here.
+            // Only documents whose AcceptedTags holds a Tag element with this name, once or more,
+            // are matched. A document without an AcceptedTags element throws
+            // NullReferenceException here.
             var documents = from doc in docsXml.Elements("Document")
-                            where doc.Element("AcceptedTags").Elements("Tag").Where(v => v.Value == tag.Name).Count() == 1
+                            where doc.Element("AcceptedTags").Elements("Tag").Where(v => v.Value == tag.Name).Count() >= 1
                             select doc;
 
             foreach (var d in documents)
@@ -370,10 +377,10 @@ namespace DocumentsTagger.DAL
                 docsXml = XElement.Load(this.r_DocumentsXMLPath);
             }
 
-            // The match is on the accepted tags, with the same rule: the name must appear exactly
-            // once in AcceptedTags.
+            // The match is on the accepted tags, with the same rule: the name must appear in
+            // AcceptedTags.
             var documents = from doc in docsXml.Elements("Document")
-                            where doc.Element("AcceptedTags").Elements("Tag").Where(v => v.Value == tag.Name).Count() == 1
+                            where doc.Element("AcceptedTags").Elements("Tag").Where(v => v.Value == tag.Name).Count() >= 1
                             select doc;
 
             foreach (var d in documents)
@@ -434,10 +441,10 @@ namespace DocumentsTagger.DAL
                 docsXml = XElement.Load(this.r_DocumentsXMLPath);
             }
 
-            // The match is on DeclinedTags, and the name must appear exactly once. The returned
-            // documents still carry all three tag lists.
+            // The match is on DeclinedTags, where the name must appear. The returned documents
+            // still carry all three tag lists.
             var documents = from doc in docsXml.Elements("Document")
-                            where doc.Element("DeclinedTags").Elements("Tag").Where(v => v.Value == tag.Name).Count() == 1
+                            where doc.Element("DeclinedTags").Elements("Tag").Where(v => v.Value == tag.Name).Count() >= 1
                             select doc;
 
             foreach (var d in documents)
@@ -513,6 +520,7 @@ namespace DocumentsTagger.DAL
         /// Add a tag to the DB
         /// </summary>
         /// <param name="tag">The tag to add</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AddTag(Tag tag)
         {
             XElement tagsXml;
@@ -543,6 +551,7 @@ namespace DocumentsTagger.DAL
         /// <summary>
         /// Creates an empty version of all the XML files
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void CreateEmptyDB()
         {
             // This overwrites all three files with empty roots. Every scanned directory, document
@@ -593,6 +602,7 @@ namespace DocumentsTagger.DAL
         /// Removes a document and all of it's information from the database
         /// </summary>
         /// <param name="doc">The document to remove</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RemoveDocument(Document doc)
         {
             XElement docsXml;
@@ -684,6 +694,7 @@ namespace DocumentsTagger.DAL
         /// </summary>
         /// <param name="doc">The document to add the tag to</param>
         /// <param name="tag">The tag to add to the document</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AddAcceptedTagToDocument(Document doc, Tag tag)
         {
             XElement docsXml;
@@ -718,6 +729,7 @@ namespace DocumentsTagger.DAL
         /// </summary>
         /// <param name="doc">The document to add the tag to</param>
         /// <param name="tag">The tag to add to the document</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AddSuggestedTagToDocument(Document doc, Tag tag)
         {
             XElement docsXml;
@@ -750,6 +762,7 @@ namespace DocumentsTagger.DAL
         /// </summary>
         /// <param name="doc">The document to add the tag to</param>
         /// <param name="tag">The tag to add to the document</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AddDeclinedTagToDocument(Document doc, Tag tag)
         {
             XElement docsXml;
@@ -781,6 +794,7 @@ namespace DocumentsTagger.DAL
         /// </summary>
         /// <param name="doc">The document to remove the tag from</param>
         /// <param name="tag">The tag to remove</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RemoveAcceptedTagFromDocument(Document doc, Tag tag)
         {
             // The variable value duplicates tag.Name and is never read.
@@ -830,6 +844,7 @@ namespace DocumentsTagger.DAL
         /// </summary>
         /// <param name="doc">The document to remove the tag from</param>
         /// <param name="tag">The tag to remove</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RemoveDeclinedTagFromDocument(Document doc, Tag tag)
         {
             string value = tag.Name;
@@ -873,6 +888,7 @@ namespace DocumentsTagger.DAL
         /// </summary>
         /// <param name="doc">The document to remove the tag from</param>
         /// <param name="tag">The tag to remove</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void DeclineSuggestedTagFromDocument(Document doc, Tag tag)
         {
             // Despite the name, this only removes the tag from SuggestedTags. It does not add it
@@ -1015,6 +1031,7 @@ namespace DocumentsTagger.DAL
         /// </summary>
         /// <param name="document">The document to remove the tag from</param>
         /// <param name="tag">The tag to remove</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RemoveSuggestedTagFromDocument(Document document, Tag tag)
         {
             string value = tag.Name;

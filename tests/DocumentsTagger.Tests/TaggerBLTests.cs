@@ -112,6 +112,23 @@ namespace DocumentsTagger.Tests
             taggerBL.UpdateDocumentTags(pdf);
             Assert.Equal(new[] { "blue" }, Names(pdf.AcceptedTags));
             Assert.Equal("%PDF-1.4", File.ReadAllText(pdfPath));
+
+            // The scanner stores documents while the user tags one: neither change is lost.
+            Thread scanner = new Thread(() =>
+            {
+                for (int i = 0; i < 50; i++)
+                {
+                    TestStore.StoreDocument(Path.Combine(folder, i + ".pdf"));
+                }
+            });
+            scanner.Start();
+            for (int i = 0; i < 50; i++)
+            {
+                taggerBL.AddTag(pdf, "tag" + i);
+            }
+            scanner.Join();
+            Assert.Equal(52, taggerBL.GetDocuments().Count);
+            Assert.Equal(51, TestStore.Dal.GetDocumentAcceptedTags(pdf).Count);
         }
 
         [Fact]
