@@ -129,15 +129,12 @@ namespace DocumentsTagger.DM
         }
 
         /// <summary>
-        /// Mixes in the tag lists, which Equals ignores, so the hash is not tied to the same fields
-        /// as equality.
+        /// Hashes the FileName and FilePath that Equals compares, so equal documents hash alike.
         /// </summary>
         public override int GetHashCode()
         {
             return r_DocumentFileName.GetHashCode() * 2 * 
-                   r_DocumentPath.GetHashCode() * 3 * 
-                   r_AcceptedTagsList.GetHashCode() * 5 * 
-                   r_SuggestedTagsList.GetHashCode() * 7;
+                   r_DocumentPath.GetHashCode() * 3;
         }
 
         public DateTime CreationDate
