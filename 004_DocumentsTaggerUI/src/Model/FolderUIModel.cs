@@ -39,7 +39,7 @@ namespace DocumentsTagger.UI.Model
                 r_DocumentsDict.Add(fullPath, documentUIModel);
                 // Linear scan keeps Documents sorted by FileName; a new name equal to an existing
                 // one goes before it. Inserting "b" into [a, c] stops at index 1.
-                while (insertIndex < Documents.Count && Documents[insertIndex].FileName.CompareTo(doc.FileName) == -1)
+                while (insertIndex < Documents.Count && Documents[insertIndex].FileName.CompareTo(doc.FileName) < 0)
                 {
                     ++insertIndex;
                 }
