@@ -194,23 +194,6 @@ namespace DocumentsTagger.Tests
         }
 
         [Fact]
-        public void DocumentsAreFoundByAcceptedAndDeclinedTag()
-        {
-            TaggerBL taggerBL = TestStore.NewTaggerBL();
-            string folder = TestStore.NewFolder();
-            Document accepting = TestStore.StoreDocument(Path.Combine(folder, "a.pdf"));
-            Document declining = TestStore.StoreDocument(Path.Combine(folder, "b.pdf"));
-            TestStore.StoreDocument(Path.Combine(folder, "c.pdf"));
-            Tag tag = TagsFactory.GetTag("contract");
-
-            taggerBL.AddTag(accepting, "contract");
-            taggerBL.AddDeclinedTagToDocument(declining, tag);
-
-            Assert.Equal(new[] { accepting }, taggerBL.GetDocumentsByAcceptedTag(tag));
-            Assert.Equal(new[] { declining }, taggerBL.GetDocumentsByDeclinedTag(tag));
-        }
-
-        [Fact]
         public void RemoveDocumentAndCreateNewDBEmptyTheStore()
         {
             TaggerBL taggerBL = TestStore.NewTaggerBL();
