@@ -235,64 +235,58 @@ namespace DocumentsTagger.DAL
         public List<Document> GetDocuments()
         {
             List<Document> documentsList = new List<Document>();
-            // Any exception while loading or reading ends the work at once. The method then
-            // returns the documents built so far, which is an empty list if the file could not be
-            // loaded.
-            try
+            // A file that fails to load throws to the caller, as in the other readers, rather than
+            // giving an empty list.
+            XElement docsXml;
+            lock (this.m_SyncLocker)
             {
-                XElement docsXml;
-                lock (this.m_SyncLocker)
-                {
-                    docsXml = XElement.Load(this.r_DocumentsXMLPath);
-                }
-
-                var documents = from doc in docsXml.Elements("Document")
-                                select doc;
-
-                foreach (var d in documents)
-                {
-                    // Path and FileName must both be present. A missing one throws, and the catch
-                    // below then ends the whole scan.
-                    Document document = DocumentsFactory.GetDocument(d.Element("Path").Value, d.Element("FileName").Value);
-
-                    foreach (var accepted in d.Elements("AcceptedTags"))
-                    {
-                        XElement acceptedTag = (XElement)accepted;
-
-                        foreach (var t in acceptedTag.Elements("Tag"))
-                        {
-                            XElement tag = (XElement)t;
-                            document.AddAcceptedTag(TagsFactory.GetTag(tag.Value));
-                        }
-                    }
-
-                    foreach (var suggested in d.Elements("SuggestedTags"))
-                    {
-                        XElement suggestedTag = (XElement)suggested;
-
-                        foreach (var t in suggestedTag.Elements("Tag"))
-                        {
-                            XElement tag = (XElement)t;
-                            document.AddSuggestedTag(TagsFactory.GetTag(tag.Value));
-                        }
-                    }
-
-                    foreach (var declined in d.Elements("DeclinedTags"))
-                    {
-                        XElement declinedTag = (XElement)declined;
-
-                        foreach (var t in declinedTag.Elements("Tag"))
-                        {
-                            XElement tag = (XElement)t;
-                            document.AddDeclinedTag(TagsFactory.GetTag(tag.Value));
-                        }
-                    }
-
-                    documentsList.Add(document);
-                }
-
+                docsXml = XElement.Load(this.r_DocumentsXMLPath);
             }
-            catch { }
+
+            var documents = from doc in docsXml.Elements("Document")
+                            select doc;
+
+            foreach (var d in documents)
+            {
+                // Path and FileName must both be present. A missing one throws
+                // NullReferenceException to the caller rather than giving a partial list.
+                Document document = DocumentsFactory.GetDocument(d.Element("Path").Value, d.Element("FileName").Value);
+
+                foreach (var accepted in d.Elements("AcceptedTags"))
+                {
+                    XElement acceptedTag = (XElement)accepted;
+
+                    foreach (var t in acceptedTag.Elements("Tag"))
+                    {
+                        XElement tag = (XElement)t;
+                        document.AddAcceptedTag(TagsFactory.GetTag(tag.Value));
+                    }
+                }
+
+                foreach (var suggested in d.Elements("SuggestedTags"))
+                {
+                    XElement suggestedTag = (XElement)suggested;
+
+                    foreach (var t in suggestedTag.Elements("Tag"))
+                    {
+                        XElement tag = (XElement)t;
+                        document.AddSuggestedTag(TagsFactory.GetTag(tag.Value));
+                    }
+                }
+
+                foreach (var declined in d.Elements("DeclinedTags"))
+                {
+                    XElement declinedTag = (XElement)declined;
+
+                    foreach (var t in declinedTag.Elements("Tag"))
+                    {
+                        XElement tag = (XElement)t;
+                        document.AddDeclinedTag(TagsFactory.GetTag(tag.Value));
+                    }
+                }
+
+                documentsList.Add(document);
+            }
 
             return documentsList;
         }

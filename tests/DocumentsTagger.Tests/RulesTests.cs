@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using DocumentsTagger.BL;
 using DocumentsTagger.DM;
 using Xunit;
@@ -61,6 +63,20 @@ namespace DocumentsTagger.Tests
             TestStore.Dal.AddDocument(document);
             Assert.Single(taggerBL.GetDocuments());
             Assert.Equal(new[] { "kept" }, TestStore.Dal.GetDocumentAcceptedTags(document).Select(tag => tag.Name));
+        }
+
+        [Fact]
+        public void AStoreThatCannotBeReadIsNotListedAsEmptyOrPartial()
+        {
+            TaggerBL taggerBL = TestStore.NewTaggerBL();
+            TestStore.StoreDocument(Path.Combine(TestStore.NewFolder(), "a.pdf"));
+            string documentsXml = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DocumentsTagger", "Documents.xml");
+            string stored = File.ReadAllText(documentsXml);
+
+            File.WriteAllText(documentsXml, stored.Replace("<Documents>", "<Documents><Document><FileName>b.pdf</FileName></Document>"));
+            Assert.Throws<NullReferenceException>(() => taggerBL.GetDocuments());
+            File.WriteAllText(documentsXml, stored.Substring(0, stored.Length / 2));
+            Assert.Throws<XmlException>(() => taggerBL.GetDocuments());
         }
 
         [Fact]
