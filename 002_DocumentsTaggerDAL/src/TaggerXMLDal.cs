@@ -192,8 +192,7 @@ namespace DocumentsTagger.DAL
                 {
                     foreach (Tag tag in acceptedTagsList)
                     {
-                        Tag t = tag;
-                        eAcceptedTags.Add(new XElement("Tag", t.Name));
+                        eAcceptedTags.Add(new XElement("Tag", tag.Name));
                     }
                 }
 
@@ -201,8 +200,7 @@ namespace DocumentsTagger.DAL
                 {
                     foreach (Tag tag in declinedTagsList)
                     {
-                        Tag t = (Tag)tag;
-                        eDeclinedTags.Add(new XElement("Tag", t.Name));
+                        eDeclinedTags.Add(new XElement("Tag", tag.Name));
                     }
                 }
 
@@ -210,8 +208,7 @@ namespace DocumentsTagger.DAL
                 {
                     foreach (Tag tag in suggestedTagsList)
                     {
-                        Tag t = (Tag)tag;
-                        eSuggestedTags.Add(new XElement("Tag", t.Name));
+                        eSuggestedTags.Add(new XElement("Tag", tag.Name));
                     }
                 }
 
@@ -254,34 +251,25 @@ namespace DocumentsTagger.DAL
 
                 foreach (var accepted in d.Elements("AcceptedTags"))
                 {
-                    XElement acceptedTag = (XElement)accepted;
-
-                    foreach (var t in acceptedTag.Elements("Tag"))
+                    foreach (var t in accepted.Elements("Tag"))
                     {
-                        XElement tag = (XElement)t;
-                        document.AddAcceptedTag(TagsFactory.GetTag(tag.Value));
+                        document.AddAcceptedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
                 foreach (var suggested in d.Elements("SuggestedTags"))
                 {
-                    XElement suggestedTag = (XElement)suggested;
-
-                    foreach (var t in suggestedTag.Elements("Tag"))
+                    foreach (var t in suggested.Elements("Tag"))
                     {
-                        XElement tag = (XElement)t;
-                        document.AddSuggestedTag(TagsFactory.GetTag(tag.Value));
+                        document.AddSuggestedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
                 foreach (var declined in d.Elements("DeclinedTags"))
                 {
-                    XElement declinedTag = (XElement)declined;
-
-                    foreach (var t in declinedTag.Elements("Tag"))
+                    foreach (var t in declined.Elements("Tag"))
                     {
-                        XElement tag = (XElement)t;
-                        document.AddDeclinedTag(TagsFactory.GetTag(tag.Value));
+                        document.AddDeclinedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
@@ -319,34 +307,25 @@ namespace DocumentsTagger.DAL
 
                 foreach (var accepted in d.Elements("AcceptedTags"))
                 {
-                    XElement acceptedTag = (XElement)accepted;
-
-                    foreach (var t in acceptedTag.Elements("Tag"))
+                    foreach (var t in accepted.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddAcceptedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddAcceptedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
                 foreach (var suggested in d.Elements("SuggestedTags"))
                 {
-                    XElement suggestedTag = (XElement)suggested;
-
-                    foreach (var t in suggestedTag.Elements("Tag"))
+                    foreach (var t in suggested.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddSuggestedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddSuggestedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
                 foreach (var declined in d.Elements("DeclinedTags"))
                 {
-                    XElement declinedTag = (XElement)declined;
-
-                    foreach (var t in declinedTag.Elements("Tag"))
+                    foreach (var t in declined.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddDeclinedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddDeclinedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
@@ -383,34 +362,25 @@ namespace DocumentsTagger.DAL
 
                 foreach (var accepted in d.Elements("AcceptedTags"))
                 {
-                    XElement acceptedTag = (XElement)accepted;
-
-                    foreach (var t in acceptedTag.Elements("Tag"))
+                    foreach (var t in accepted.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddAcceptedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddAcceptedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
                 foreach (var suggested in d.Elements("SuggestedTags"))
                 {
-                    XElement suggestedTag = (XElement)suggested;
-
-                    foreach (var t in suggestedTag.Elements("Tag"))
+                    foreach (var t in suggested.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddSuggestedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddSuggestedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
                 foreach (var declined in d.Elements("DeclinedTags"))
                 {
-                    XElement declinedTag = (XElement)declined;
-
-                    foreach (var t in declinedTag.Elements("Tag"))
+                    foreach (var t in declined.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddDeclinedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddDeclinedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
@@ -447,34 +417,25 @@ namespace DocumentsTagger.DAL
 
                 foreach (var accepted in d.Elements("AcceptedTags"))
                 {
-                    XElement acceptedTag = (XElement)accepted;
-
-                    foreach (var t in acceptedTag.Elements("Tag"))
+                    foreach (var t in accepted.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddAcceptedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddAcceptedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
                 foreach (var suggested in d.Elements("SuggestedTags"))
                 {
-                    XElement suggestedTag = (XElement)suggested;
-
-                    foreach (var t in suggestedTag.Elements("Tag"))
+                    foreach (var t in suggested.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddSuggestedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddSuggestedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
                 foreach (var declined in d.Elements("DeclinedTags"))
                 {
-                    XElement declinedTag = (XElement)declined;
-
-                    foreach (var t in declinedTag.Elements("Tag"))
+                    foreach (var t in declined.Elements("Tag"))
                     {
-                        XElement t2 = (XElement)t;
-                        document.AddDeclinedTag(TagsFactory.GetTag(t2.Value));
+                        document.AddDeclinedTag(TagsFactory.GetTag(t.Value));
                     }
                 }
 
