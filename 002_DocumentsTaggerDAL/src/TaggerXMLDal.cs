@@ -101,8 +101,7 @@ namespace DocumentsTagger.DAL
 
             // Both values are compared exactly, with ordinal string equality. Paths that differ
             // only in case or in a trailing separator are stored as separate entries.
-            var pathVariable = path;
-            var scannedDirectory = configurationXML.Element("ScannedDirectories").Elements("Directory").Where(item => item.Value == pathVariable).FirstOrDefault();
+            var scannedDirectory = configurationXML.Element("ScannedDirectories").Elements("Directory").Where(item => item.Value == path).FirstOrDefault();
             if (scannedDirectory == null)
             {
                 configurationXML.Element("ScannedDirectories").Add(new XElement("Directory", path));
@@ -130,10 +129,9 @@ namespace DocumentsTagger.DAL
                 configurationXML = XElement.Load(this.r_ConfigurationXMLPath);
             }
 
-            var pathVariable = path;
             // Only the first entry equal to the path is removed. The file is saved whether or not
             // an entry was found.
-            var scannedDirectory = configurationXML.Element("ScannedDirectories").Elements("Directory").Where(item => item.Value == pathVariable).FirstOrDefault();
+            var scannedDirectory = configurationXML.Element("ScannedDirectories").Elements("Directory").Where(item => item.Value == path).FirstOrDefault();
             if (scannedDirectory != null)
             {
                 scannedDirectory.Remove();
@@ -531,7 +529,6 @@ namespace DocumentsTagger.DAL
             // separator gives an empty FileName and never matches.
             string fileName = Path.GetFileName(PathToFile);
             string filePath = Path.GetDirectoryName(PathToFile);
-            List<Document> documentsList = new List<Document>();
 
             XElement docsXml;
 
@@ -752,8 +749,6 @@ namespace DocumentsTagger.DAL
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void RemoveAcceptedTagFromDocument(Document doc, Tag tag)
         {
-            // The variable value duplicates tag.Name and is never read.
-            string value = tag.Name;
             XElement docsXml;
             var path = doc.FilePath;
             var fileName = doc.FileName;
@@ -773,8 +768,6 @@ namespace DocumentsTagger.DAL
             // in the list.
             if (documents.Count() != 0)
             {
-                // The index is counted but never read.
-                int index = 0;
                 // Breaking right after Remove ends the loop before the enumeration moves on from
                 // the detached element.
                 foreach (XElement t in documents.ElementAt<XElement>(0).Element("AcceptedTags").Elements("Tag"))
@@ -784,7 +777,6 @@ namespace DocumentsTagger.DAL
                         t.Remove();
                         break;
                     }
-                    index++;
                 }
             }
 
@@ -802,7 +794,6 @@ namespace DocumentsTagger.DAL
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void RemoveDeclinedTagFromDocument(Document doc, Tag tag)
         {
-            string value = tag.Name;
             XElement docsXml;
             var path = doc.FilePath;
             var fileName = doc.FileName;
@@ -820,7 +811,6 @@ namespace DocumentsTagger.DAL
 
             if (documents.Count() != 0)
             {
-                int index = 0;
                 foreach (XElement t in documents.ElementAt<XElement>(0).Element("DeclinedTags").Elements("Tag"))
                 {
                     if (t.Value == tag.Name)
@@ -828,7 +818,6 @@ namespace DocumentsTagger.DAL
                         t.Remove();
                         break;
                     }
-                    index++;
                 }
             }
 
@@ -848,7 +837,6 @@ namespace DocumentsTagger.DAL
         {
             // Despite the name, this only removes the tag from SuggestedTags. It does not add it
             // to DeclinedTags.
-            string value = tag.Name;
             XElement docsXml;
             var path = doc.FilePath;
             var fileName = doc.FileName;
@@ -866,7 +854,6 @@ namespace DocumentsTagger.DAL
 
             if (documents.Count() != 0)
             {
-                int index = 0;
                 foreach (XElement t in documents.ElementAt<XElement>(0).Element("SuggestedTags").Elements("Tag"))
                 {
                     if (t.Value == tag.Name)
@@ -874,7 +861,6 @@ namespace DocumentsTagger.DAL
                         t.Remove();
                         break;
                     }
-                    index++;
                 }
             }
 
@@ -989,7 +975,6 @@ namespace DocumentsTagger.DAL
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void RemoveSuggestedTagFromDocument(Document document, Tag tag)
         {
-            string value = tag.Name;
             XElement docsXml;
             var path = document.FilePath;
             var fileName = document.FileName;
@@ -1007,7 +992,6 @@ namespace DocumentsTagger.DAL
 
             if (documents.Count() != 0)
             {
-                int index = 0;
                 foreach (XElement t in documents.ElementAt<XElement>(0).Element("SuggestedTags").Elements("Tag"))
                 {
                     if (t.Value == tag.Name)
@@ -1015,7 +999,6 @@ namespace DocumentsTagger.DAL
                         t.Remove();
                         break;
                     }
-                    index++;
                 }
             }
 
