@@ -10,11 +10,11 @@ namespace DocumentsTagger.DM
     /// </summary>
     public static class TagsFactory
     {
-        private readonly static Dictionary<string, Tag> sr_Documents = new Dictionary<string, Tag>();
+        private readonly static Dictionary<string, Tag> sr_Tags = new Dictionary<string, Tag>();
 
         public static List<Tag> Tags
         {
-            get { return sr_Documents.Values.ToList(); }
+            get { return sr_Tags.Values.ToList(); }
         }
 
         /// <summary>
@@ -25,21 +25,21 @@ namespace DocumentsTagger.DM
         /// <returns></returns>
         public static Tag GetTag(String Name)
         {
-            Tag dc = null;
+            Tag tag = null;
 
             // The key is the lower-cased name, so "Work" and "work" share a record; the first
             // spelling seen becomes the Tag's name.
-            if (sr_Documents.ContainsKey(Name.ToLower()))
+            if (sr_Tags.ContainsKey(Name.ToLower()))
             {
-                dc = sr_Documents[Name.ToLower()];
+                tag = sr_Tags[Name.ToLower()];
             }
             else
             {
-                dc = new Tag(Name);
-                sr_Documents.Add(Name.ToLower(), dc);
+                tag = new Tag(Name);
+                sr_Tags.Add(Name.ToLower(), tag);
             }
 
-            return dc;
+            return tag;
         }
     }
 }
